@@ -58,6 +58,8 @@ public class CharacterHUD : MonoBehaviour {
         instance = this;
 
         characterStats = PlayerManager._Player.GetComponent<CharacterStats>();
+        UpdateLevelUI();
+        UpdateEXPUI();
 
         // The class enum value indexes Portraits and AttackBtn_Imgs, so both need one entry per
         // class, in enum order.

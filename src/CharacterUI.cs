@@ -112,6 +112,7 @@ public class CharacterUI : MonoBehaviour
     void Start()
     {
         _instance = this;
+        CharacterHUD.instance.CharacterUI = gameObject;
         UpdateLocksOnInventory();
 
         inventoryUIManager = GetComponent<InventoryUIManager>();

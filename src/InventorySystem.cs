@@ -26,8 +26,6 @@ public class InventorySystem : MonoBehaviour
 	
 	public int GetGems()
 	{
-		// Replaces the cached total with the value from GameSettings.
-		TotalGems = GameSettings._CharacterGems;
 		return TotalGems;
 	}
 	
@@ -53,7 +51,6 @@ public class InventorySystem : MonoBehaviour
 	
 	public int GetGold()
 	{
-		TotalGold = GameSettings._CharacterGold;
 		return TotalGold;
 	}
 	

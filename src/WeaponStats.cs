@@ -14,12 +14,12 @@ public class WeaponStats : EquipmentStats
 		SetUpTheEquipmentStatsAtStart();
 	}
 	
-	public virtual void SetUpTheEquipment()
+	public override void SetUpTheEquipment()
 	{
 		PlayerManager._Player.GetComponent<CharacterStats>().SetUpWeapon(Min_DMG, Max_DMG);
 	}
 	
-	public virtual void UnequipDefaultStats()
+	public override void UnequipDefaultStats()
 	{
 		// Clears weapon damage before the shared bonuses are removed.
 		PlayerManager._Player.GetComponent<CharacterStats>().SetUpWeapon(0, 0);
