@@ -1,4 +1,6 @@
 // Stand-in for Unity's UI components (UnityEngine.UI): only the state the scripts set and read.
+using System;
+
 namespace UnityEngine.UI
 {
     public class Image : Behaviour
@@ -20,6 +22,26 @@ namespace UnityEngine.UI
 
     public class Toggle : Behaviour
     {
-        public bool isOn;
+        bool value;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        /// <summary>A change calls the listeners, as a click on the toggle does.</summary>
+        public bool isOn
+        {
+            get => value;
+            set
+            {
+                if (this.value == value) return;
+                this.value = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public class ToggleEvent
+        {
+            event Action<bool> listeners;
+            public void AddListener(Action<bool> call) => listeners += call;
+            internal void Invoke(bool value) => listeners?.Invoke(value);
+        }
     }
 }

@@ -79,6 +79,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         public static GameObject FindGameObjectWithTag(string tag) =>
@@ -223,8 +224,13 @@ namespace UnityEngine
         /// <summary>What the scripts threw during frames, as the engine's console shows it.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
+        /// <summary>Any live object of that name, active or not.</summary>
+        public static GameObject Find(string name) => objects.FirstOrDefault(o => o.name == name);
+
+        /// <summary>Empties the world as a restart does: the next PlayerPrefs read loads its file again.</summary>
         public static void Clear()
         {
+            PlayerPrefs.Forget();
             foreach (var o in objects.ToList())
                 o.destroyed = true;
             objects.Clear();

@@ -134,6 +134,7 @@ namespace UnityEngine
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
         public static void DeleteAll() { Prefs.Clear(); Save(); }
+        internal static void Forget() => prefs = null;
         public static void Save() => System.IO.File.WriteAllLines(File, Prefs.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
     }
 
