@@ -95,6 +95,7 @@ public static class Scene
         }
         Weapon(list, "RustySword", Class.Knight, 1, Rarity.Normal, 3, 6, "MainHand").isAddingAttributes = true;
         list.FindChild("RustySword").GetComponent<EquipmentStats>().AdditionalSTR = 2;
+        Weapon(list, "IronSword", Class.Knight, 1, Rarity.Rare, 4, 8, "MainHand");
         var bow = Weapon(list, "HuntersBow", Class.Archer, 1, Rarity.Rare, 4, 7, "MainHand");
         (bow.isAddingStats, bow.Additional_RangeDMG) = (true, 3);
         var staff = Weapon(list, "OakStaff", Class.Mage, 1, Rarity.Magic, 2, 8, "MainHand");

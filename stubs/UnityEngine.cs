@@ -316,7 +316,6 @@ namespace UnityEngine
 
         internal static void Destroy(Object obj)
         {
-            if (obj is Component c) obj = c.gameObject;
             if (!(obj is GameObject go) || go.destroyed) return;
             for (int i = go.transform.childCount - 1; i >= 0; i--)
                 Destroy(go.transform.GetChild(i).gameObject);
