@@ -86,7 +86,7 @@ namespace UnityEngine
             Engine.objects.FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
 
         /// <summary>Calls the method by name on every component of this object, private ones included.</summary>
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (var component in components.ToList())
@@ -95,8 +95,7 @@ namespace UnityEngine
                 if (method == null)
                     continue;
                 var parameters = method.GetParameters();
-                var args = parameters.Length == 0 ? null
-                    : new[] { value == null ? parameters[0].DefaultValue : Convert.ChangeType(value, parameters[0].ParameterType) };
+                var args = parameters.Length == 0 ? null : new[] { Convert.ChangeType(value, parameters[0].ParameterType) };
                 received = true;
                 try { method.Invoke(component, args); }
                 catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }

@@ -36,9 +36,9 @@ namespace UnityEngine
         public Vector3 center, extents;
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
-        public virtual Bounds bounds => new Bounds { center = transform.position, extents = new Vector3(0.5f, 0.5f, 0.5f) };
+        public abstract Bounds bounds { get; }
     }
 
     /// <summary>A box of the capsule's size that stays on or above the floor at height 0.</summary>
@@ -63,7 +63,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public float distance;
         public Collider collider;
         public Transform transform => collider?.transform;
@@ -96,7 +95,6 @@ namespace UnityEngine
                 if (!inside && near <= far && near < hitInfo.distance)
                     hitInfo = new RaycastHit { distance = near, collider = c };
             }
-            hitInfo.point = origin + dir * hitInfo.distance;
             return hitInfo.distance <= maxDistance;
         }
     }
@@ -131,11 +129,9 @@ namespace UnityEngine
             Prefs.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         internal static void Forget() => prefs = null;
-        public static void Save() => System.IO.File.WriteAllLines(File, Prefs.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
+        static void Save() => System.IO.File.WriteAllLines(File, Prefs.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
     }
 
     public class Sprite : Object { }

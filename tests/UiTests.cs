@@ -165,9 +165,7 @@ public class UiTests : GameTest
         Do("CharacterUI UpgradeSkill");
         Assert.Equal("Not Enough Skill Points!", Message);
         Assert.Equal(0, Player.SkillPoints);
-        Do("HUD UpdateEXPUI_ADDEXP 100");
-        Do("HUD UpdateEXPUI_ADDEXP 200");
-        Do("HUD UpdateEXPUI_ADDEXP 300");
+        Do("HUD UpdateEXPUI_ADDEXP 600");
         Do("CharacterUI UpgradeSkill");
         Assert.Equal(new[] { "(MAX)", "0", "0" }, new[] { UI.skillCurrentLevelText.text, UI.CostOfSkillPoints.text, UI.CurrentAmountOfSkillPointsText.text });
         Do("CharacterUI UpgradeSkill");
