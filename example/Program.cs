@@ -89,6 +89,9 @@ public static class Program
     /// <summary>Calls the method on the object's components, as a button's OnClick does.</summary>
     static void Press(GameObject target, string method, object[] args)
     {
+        // Only the store's answer unlocks a bag: no button is wired to its callback.
+        if (method == nameof(CharacterUI.UnlockABag))
+            throw new ArgumentException("UnlockABag is the store's purchase callback, not a button");
         foreach (var component in target.GetComponents<Component>())
         {
             var m = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
