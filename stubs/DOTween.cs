@@ -29,8 +29,6 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween { }
-
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
@@ -42,17 +40,17 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> tweens = new List<Tween>();
 
-        internal static Tweener Add(object target, float duration, Action<float> apply)
+        internal static Tween Add(object target, float duration, Action<float> apply)
         {
-            var t = new Tweener { target = target, duration = duration, apply = apply };
+            var t = new Tween { target = target, duration = duration, apply = apply };
             tweens.Add(t);
             return t;
         }
 
-        internal static Tweener Add(object target, float duration, float from, float to, Action<float> set) =>
+        internal static Tween Add(object target, float duration, float from, float to, Action<float> set) =>
             Add(target, duration, p => set(from + (to - from) * p));
 
-        public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration) =>
+        public static Tween To(DOSetter<float> setter, float startValue, float endValue, float duration) =>
             Add(setter.Target, duration, startValue, endValue, v => setter(v));
 
         public static int Kill(object target, bool complete = false)
@@ -97,22 +95,22 @@ namespace DG.Tweening
     {
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+        public static Tween DOFade(this CanvasGroup target, float endValue, float duration) =>
             DOTween.Add(target, duration, target.alpha, endValue, v => target.alpha = v);
 
-        public static Tweener DOFade(this Image target, float endValue, float duration)
+        public static Tween DOFade(this Image target, float endValue, float duration)
         {
             var c = target.color;
             return DOTween.Add(target, duration, c.a, endValue, v => target.color = new Color(c.r, c.g, c.b, v));
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        public static Tween DOScale(this Transform target, Vector3 endValue, float duration)
         {
             var start = target.localScale;
             return DOTween.Add(target, duration, p => target.localScale = start + (endValue - start) * p);
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             var start = target.anchoredPosition;
             return DOTween.Add(target, duration, p => target.anchoredPosition =
@@ -120,7 +118,7 @@ namespace DG.Tweening
         }
 
         /// <summary>With ScrambleMode.Custom the characters not yet revealed show random ones from scrambleChars.</summary>
-        public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true,
+        public static Tween DOText(this Text target, string endValue, float duration, bool richTextEnabled = true,
             ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
         {
             return DOTween.Add(target, duration, p =>

@@ -248,7 +248,6 @@ namespace UnityEngine
 
         public static void Frame(float frameTime = 1f / 60f)
         {
-            Time.unscaledDeltaTime = frameTime;
             Time.deltaTime = frameTime * Time.timeScale;
             Time.unscaledTime += frameTime;
             bool progress = true;

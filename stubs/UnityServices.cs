@@ -3,14 +3,13 @@
 // placeholders), audio, animator, canvas groups, attributes, Debug and the platform's Social API.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, unscaledTime;
+        public static float deltaTime, unscaledTime;
         public static float timeScale = 1;
     }
 
