@@ -86,22 +86,24 @@ public static class Program
         return Resources.Load("InventoryList/" + word, typeof(GameObject)) ?? (object)word;
     }
 
-    /// <summary>Calls the method on the object's components, as a button's OnClick does.</summary>
+    /// <summary>Calls the method on the object's components, the game's scripts first, as a button's
+    /// OnClick does, and prints the value it returns.</summary>
     static void Press(GameObject target, string method, object[] args)
     {
         // Only the store's answer unlocks a bag: no button is wired to its callback.
         if (method == nameof(CharacterUI.UnlockABag))
             throw new ArgumentException("UnlockABag is the store's purchase callback, not a button");
-        foreach (var component in target.GetComponents<Component>())
+        foreach (var component in target.GetComponents<Component>().OrderBy(c => c is MonoBehaviour ? 0 : 1))
         {
             var m = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length
                     && x.GetParameters().Skip(args.Length).All(p => p.HasDefaultValue));
             if (m == null) continue;
             var parameters = m.GetParameters();
-            m.Invoke(component, parameters.Select((p, n) => n < args.Length
+            var result = m.Invoke(component, parameters.Select((p, n) => n < args.Length
                 ? (args[n] is IConvertible && p.ParameterType != typeof(object) ? Convert.ChangeType(args[n], p.ParameterType) : args[n])
                 : p.DefaultValue).ToArray());
+            if (m.ReturnType != typeof(void)) Console.WriteLine(result);
             return;
         }
         throw new ArgumentException(target.name + " has no method " + method + " taking " + args.Length + " argument(s)");

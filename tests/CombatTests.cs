@@ -191,6 +191,7 @@ public class CombatTests : GameTest
     public void AnEnemyWalksWhereMovePointsUntilStop()
     {
         Do("Enemy Move 0,0,3");
+        Assert.InRange(Find("Enemy").transform.position.z, 2, 2.1f);
         Do("wait 1");
         Assert.InRange(Find("Enemy").transform.position.z, 4.5f, 5);
         Do("Enemy Stop");
