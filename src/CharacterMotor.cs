@@ -88,7 +88,7 @@ public class CharacterMotor : MonoBehaviour{
     {
         // ReverseControls is -1, which flips both axes.
         targetDirection = new Vector3(AxisX * CharacterWalkingSpeed * ReverseControls,0, AxisY * CharacterWalkingSpeed * ReverseControls);
-        // Reached only when both axes are nonzero, so the direction is never zero.
+        // Reached only when an axis is nonzero, so the direction is never zero.
         wanted_rotation = Quaternion.LookRotation(targetDirection);
         wanted_rotation.eulerAngles = new Vector3(wanted_rotation.eulerAngles.x, wanted_rotation.eulerAngles.y-cameraRotationZ, wanted_rotation.eulerAngles.z);
         // Turns at most 2000 degrees per second.
@@ -116,8 +116,10 @@ public class CharacterMotor : MonoBehaviour{
             {
                 if (!GameSettings._DisableJoystick && !GameSettings._GameOver && !CharSystem.Stunned)
                 {
-                    if (easyTouch.axisX.axisValue != 0 && easyTouch.axisY.axisValue != 0)
+                    if (easyTouch.axisX.axisValue != 0 || easyTouch.axisY.axisValue != 0)
                         MoveWithCharacterAxis(easyTouch.axisX.axisValue, easyTouch.axisY.axisValue);
+                    else
+                        targetDirection = Vector3.zero;
 
                     // Speed is |x| + |z|, capped at walking speed. For example 0.5 and 0.5 at 5.5
                     // gives 5.5.
@@ -145,6 +147,7 @@ public class CharacterMotor : MonoBehaviour{
             }
             else
             {
+                moveDirection = Vector3.zero;
                 Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, originalCamPos + new Vector3(0, 0, 0 + 0 + (currentSpeed / 5)) * cameraMoveBoundriesMulti, cameraMoveZoomSpeed * Time.deltaTime);
             }
             moveDirection.y = fallvelocity;
@@ -168,6 +171,11 @@ public class CharacterMotor : MonoBehaviour{
         if (!isGrounded){
             // Gravity pulls at 90 units per second squared while airborne.
             fallvelocity -= 90 * GravityMult * Time.deltaTime;
+        }
+        else if (controller.isGrounded)
+        {
+            // Landed: a later fall starts again from rest.
+            fallvelocity = 0;
         }
     }
 

@@ -170,6 +170,34 @@ public class CombatTests : GameTest
         Do("stick 1 1");
         Do("wait 0.2");
         Assert.Equal(-1, player.forward.z, 2);
+
+        // One axis alone moves the player too.
+        Do("stick 0 0");
+        var before = player.position;
+        Do("stick 1 0");
+        Do("wait 0.5");
+        Assert.True((before - player.position).magnitude > 1);
+
+        // The character screen clears the stick: once closed, the player does not walk on by itself.
+        Do("HUD CharacterMenuPressed");
+        Do("CharacterUI OpenCloseCharacterUI false");
+        Do("wait 1");
+        before = player.position;
+        Do("wait 1");
+        Assert.True((before - player.position).magnitude < 0.01f);
+    }
+
+    [Fact]
+    public void AnImmobilizedPlayerStopsAtOnce()
+    {
+        var player = PlayerManager._Player.transform;
+        Do("stick -1 1");
+        Do("wait 0.5");
+        PlayerManager._Player.GetComponent<CharacterMotor>().immobolizePlayer = true;
+        Do("wait 0.1");
+        var stopped = player.position;
+        Do("wait 0.5");
+        Assert.Equal(stopped, player.position);
     }
 
     [Fact]
@@ -185,6 +213,11 @@ public class CombatTests : GameTest
         Assert.True(player.position.y < height + 1);
         Do("wait 1");
         Assert.Equal(0, player.position.y);
+
+        // Off a ledge after the landing, the fall starts from rest, not at the landing speed.
+        player.position = new Vector3(0, 3, 0);
+        Do("wait 0.05");
+        Assert.True(player.position.y > 2.8f);
     }
 
     [Fact]
