@@ -406,12 +406,13 @@ public class CharacterHUD : MonoBehaviour {
         // width.
         if (!multitroLevelUp)
         {
-            DOTween.Kill(staticy);  
-            DOTween.To(x => staticy = x, startingAMT, finalAmt, 0.5f).SetEase(Ease.OutQuint).OnUpdate(() =>
+            DOTween.Kill(expImage);  
+            DOTween.To(x => staticy = x, startingAMT, finalAmt, 0.5f).SetTarget(expImage).SetEase(Ease.OutQuint).OnUpdate(() =>
                 expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(staticy, 50));
         }
         else
         {
+            DOTween.Kill(expImage);
             expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(finalAmt, 50);
         }
 
