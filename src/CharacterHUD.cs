@@ -214,7 +214,7 @@ public class CharacterHUD : MonoBehaviour {
             if (_instance)
                 return _instance;
             else
-                _instance = GameObject.FindObjectOfType<CharacterHUD>() as CharacterHUD;
+                _instance = GameObject.FindObjectOfType<CharacterHUD>();
 
             return _instance;
         }
@@ -286,7 +286,7 @@ public class CharacterHUD : MonoBehaviour {
             // Restores a fraction of MaxHP, truncated. For example MaxHP 400 at tier 1 (0.5) gives
             // 200.
             int healthToRestore = (int)((float)(PlayerManager._Player.transform.GetComponent<CharacterStats>().MaxHP) * PotionPercentages[currentPotion[0]]);
-            PlayerManager._Player.transform.GetComponent<CharacterStats>().RestoreHP((int)healthToRestore);
+            PlayerManager._Player.transform.GetComponent<CharacterStats>().RestoreHP(healthToRestore);
 
             HealthPotionCount[currentPotion[0]] -= 1;
             PotionText[0].text = HealthPotionCount[currentPotion[0]].ToString();
@@ -321,7 +321,7 @@ public class CharacterHUD : MonoBehaviour {
         {
             // Same rule as health: MaxMP 150 at tier 0 (0.25) gives 37.
             int manaToRestore = (int)((float)(PlayerManager._Player.transform.GetComponent<CharacterStats>().MaxMP) * PotionPercentages[currentPotion[1]]);
-            PlayerManager._Player.transform.GetComponent<CharacterStats>().RestoreMP((int)manaToRestore);
+            PlayerManager._Player.transform.GetComponent<CharacterStats>().RestoreMP(manaToRestore);
 
             ManaPotionCount[currentPotion[1]] -= 1;
             PotionText[1].text = ManaPotionCount[currentPotion[1]].ToString();

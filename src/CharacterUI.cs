@@ -756,7 +756,7 @@ public class CharacterUI : MonoBehaviour
         var equipmentBeingUsed = inventoryUIManager.GetEquipmentStats(slot - 1 + currentBag * 10 );
         // The equipment type indexes CurrentlyEquipedList, so enum order must match equipped-slot
         // order.
-        int ID = (int)((EquipmentStats)equipmentBeingUsed).equipmentType;
+        int ID = (int)equipmentBeingUsed.equipmentType;
         EquipmentStats stats = inventorySystem.CurrentlyEquipedList[ID].GetComponent<EquipmentStats>();
         ArmorStats2 stats4 = inventorySystem.CurrentlyEquipedList[ID].GetComponent<ArmorStats2>();
         WeaponStats stats3 = inventorySystem.CurrentlyEquipedList[ID].GetComponent<WeaponStats>();
@@ -772,7 +772,7 @@ public class CharacterUI : MonoBehaviour
             Color oldCOL = CurrentSwapIcon.GetComponent<Image>().color;
             CurrentSwapIcon.GetComponent<Image>().color = new Color(oldCOL.r, oldCOL.g, oldCOL.b, 1f);
         }
-        NewSwapIcon.GetComponent<Image>().sprite = ((EquipmentStats)equipmentBeingUsed).IconUISprite;
+        NewSwapIcon.GetComponent<Image>().sprite = equipmentBeingUsed.IconUISprite;
         if ((int)stats.currentTypeOfEquipment == 0)
         {
             CurrentIconGlow.SetActive(false);
@@ -791,8 +791,8 @@ public class CharacterUI : MonoBehaviour
         {
             CurrentSwapIconUniqueType.GetComponent<pulsetween>().StopPulse();
         }
-        NewSwapIconUniqueType.GetComponent<Image>().color = col[(int)((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment];
-        if ((int)((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment == 0)
+        NewSwapIconUniqueType.GetComponent<Image>().color = col[(int)equipmentBeingUsed.currentTypeOfEquipment];
+        if ((int)equipmentBeingUsed.currentTypeOfEquipment == 0)
         {
             NewIconGlow.SetActive(false);
             NewSwapIconUniqueType.SetActive(false);
@@ -801,10 +801,10 @@ public class CharacterUI : MonoBehaviour
         {
             NewIconGlow.SetActive(true);
             NewSwapIconUniqueType.SetActive(true);
-            NewSwapIconUniqueType.GetComponent<Image>().color = col[(int)((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment];
+            NewSwapIconUniqueType.GetComponent<Image>().color = col[(int)equipmentBeingUsed.currentTypeOfEquipment];
         }
 
-        if (((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment == EquipmentStats.TypeOfEquipment.Legendary)
+        if (equipmentBeingUsed.currentTypeOfEquipment == EquipmentStats.TypeOfEquipment.Legendary)
         {
             NewSwapIconUniqueType.GetComponent<pulsetween>().StartPulse();
         }
@@ -830,7 +830,7 @@ public class CharacterUI : MonoBehaviour
             CurrentIconGlow.GetComponent<Image>().color = ColorText[(int)stats.currentTypeOfEquipment];
         }
 
-        if (PlayerManager._Player.GetComponent<CharacterStats>().Level < ((EquipmentStats)equipmentBeingUsed).RequiredLevel)
+        if (PlayerManager._Player.GetComponent<CharacterStats>().Level < equipmentBeingUsed.RequiredLevel)
         {
             // The names are swapped: the level check sets RequirementsNotMetClass, and the class
             // check sets RequirementsNotMetLevel. The combined test below treats both flags the
@@ -843,7 +843,7 @@ public class CharacterUI : MonoBehaviour
             NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = new Color(1f, 1f, 1f);
             RequirementsNotMetClass = false;
         }
-        if (PlayerManager._Player.GetComponent<CharacterStats>().characterClass != ((EquipmentStats)equipmentBeingUsed).RequiredCharacterClass)
+        if (PlayerManager._Player.GetComponent<CharacterStats>().characterClass != equipmentBeingUsed.RequiredCharacterClass)
         {
             RequirementsNotMetLevel = true;
             NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = new Color(1f, 0f, 0f);
@@ -872,11 +872,11 @@ public class CharacterUI : MonoBehaviour
         }
 
         //NEW
-        NewSwapIcon.transform.GetChild(0).GetComponent<Text>().text = ((EquipmentStats)equipmentBeingUsed).RequiredCharacterClass.ToString().Substring(0, 3);
-        NewSwapIcon.transform.GetChild(1).GetComponent<Text>().text = "Lvl " + ((EquipmentStats)equipmentBeingUsed).RequiredLevel;
-        NewSwapIcon.transform.GetChild(2).GetComponent<Text>().text = ((EquipmentStats)equipmentBeingUsed).Name;
-        NewSwapIcon.transform.GetChild(2).GetComponent<Text>().color = ColorText[(int)((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment];
-        NewIconGlow.GetComponent<Image>().color = ColorText[(int)((EquipmentStats)equipmentBeingUsed).currentTypeOfEquipment];
+        NewSwapIcon.transform.GetChild(0).GetComponent<Text>().text = equipmentBeingUsed.RequiredCharacterClass.ToString().Substring(0, 3);
+        NewSwapIcon.transform.GetChild(1).GetComponent<Text>().text = "Lvl " + equipmentBeingUsed.RequiredLevel;
+        NewSwapIcon.transform.GetChild(2).GetComponent<Text>().text = equipmentBeingUsed.Name;
+        NewSwapIcon.transform.GetChild(2).GetComponent<Text>().color = ColorText[(int)equipmentBeingUsed.currentTypeOfEquipment];
+        NewIconGlow.GetComponent<Image>().color = ColorText[(int)equipmentBeingUsed.currentTypeOfEquipment];
 
         // The cast below assumes the item's component really is a WeaponStats or an ArmorStats2.
         // The current item's stats3 or stats4 will be null if the equipped slot is "MISSING"
@@ -902,9 +902,9 @@ public class CharacterUI : MonoBehaviour
 
         //ADDED NEW
         int startID = 1;
-        ((EquipmentStats)equipmentBeingUsed).DictionarySetUp();
+        equipmentBeingUsed.DictionarySetUp();
 
-        foreach (var item in ((EquipmentStats)equipmentBeingUsed).AdditionalAttributes)
+        foreach (var item in equipmentBeingUsed.AdditionalAttributes)
         {
             if (startID > 4)
             {
@@ -917,7 +917,7 @@ public class CharacterUI : MonoBehaviour
                 startID++;
             }
         }
-        foreach (var item in ((EquipmentStats)equipmentBeingUsed).AdditionalStats)
+        foreach (var item in equipmentBeingUsed.AdditionalStats)
         {
             if (startID > 4)
             {

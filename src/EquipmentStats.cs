@@ -161,8 +161,8 @@ public class EquipmentStats : MonoBehaviour
 		if(GetComponent<SkinnedMeshRenderer>() != null)
 		{
 			// The attach point is found by the tag "<own tag>_HoldingPoint". If no object has that
-			// tag, .gameObject throws.
-			GameObject TheHoldingPoint = GameObject.FindGameObjectWithTag(gameObject.tag + "_HoldingPoint").gameObject;
+			// tag, the next line throws.
+			GameObject TheHoldingPoint = GameObject.FindGameObjectWithTag(gameObject.tag + "_HoldingPoint");
 			
 			this.GetComponent<SkinnedMeshRenderer>().rootBone = TheHoldingPoint.transform;
 			
@@ -174,7 +174,7 @@ public class EquipmentStats : MonoBehaviour
 			
 			if(transform.tag == "Shoulder")
 			{
-				GameObject TheHoldingPoint2 = GameObject.FindGameObjectWithTag(gameObject.tag + "_HoldingPoint2").gameObject;
+				GameObject TheHoldingPoint2 = GameObject.FindGameObjectWithTag(gameObject.tag + "_HoldingPoint2");
 			
 				// Child 0 holds the second shoulder mesh. Keep a reference before it is moved out,
 				// so OnDestroy can still remove it.
@@ -184,7 +184,7 @@ public class EquipmentStats : MonoBehaviour
 				
 				// Moved under the player so it follows the second holding point and is no longer a
 				// child of this item.
-				transform.GetChild(0).transform.parent = transform.parent;
+				transform.GetChild(0).parent = transform.parent;
 			
 				if(UseTheOffsetsValues)
 				{	
@@ -243,7 +243,7 @@ public class EquipmentStats : MonoBehaviour
 	void OnDestroy()
 	{
 		// A destroyed Unity object also converts to false here.
-		if((GameObject)OtherShoulder)
+		if(OtherShoulder)
 		{
 			Destroy(OtherShoulder);
 		}

@@ -156,7 +156,7 @@ public class InventorySystem : MonoBehaviour
 			// Items are stored by prefab name and reloaded from Resources/InventoryList. Names
 			// that fail to load are skipped.
 			GameObject Item = (GameObject)Resources.Load("InventoryList/" + ItemName[i], typeof(GameObject));
-			if((GameObject)Item)
+			if(Item)
 			{
 				AddItemToInventory(Item);
 			}
@@ -170,7 +170,7 @@ public class InventorySystem : MonoBehaviour
 		for (int i = 0; i < ItemName.Length; i++)
 		{
 			GameObject Item = (GameObject)Resources.Load("InventoryList/" + ItemName[i], typeof(GameObject));
-			if((GameObject)Item)
+			if(Item)
 			{
 				// The slot is indexed by equipmentType, so Start must fill all five entries before
 				// this runs.
