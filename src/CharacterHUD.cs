@@ -360,8 +360,8 @@ public class CharacterHUD : MonoBehaviour {
     }
     public void UpdateManaUI()
     {
-        float healthAMT = ((float)characterStats.GetMP() / (float)characterStats.MaxMP);
-        float scaleAMT = 250.0f * healthAMT;
+        float manaAMT = ((float)characterStats.GetMP() / (float)characterStats.MaxMP);
+        float scaleAMT = 250.0f * manaAMT;
         energyImage.GetComponent<RectTransform>().sizeDelta = new Vector2(scaleAMT, 100);
         maxEnergyImage.GetComponent<RectTransform>().sizeDelta = new Vector2(250, 100);
     }
@@ -384,7 +384,7 @@ public class CharacterHUD : MonoBehaviour {
         int startingAMT = (int)(((float)(characterStats.EXP) / (float)(characterStats.MaxEXP)) * 1780.0f);
         characterStats.EXP = characterStats.EXP + (int)((float)ExpToAdd*GameSettings._BonusEXP);
 
-        bool multitroLevelUp = false;
+        bool leveledUp = false;
         int finalAmt = (int)(((float)(characterStats.EXP) / (float)(characterStats.MaxEXP)) * 1780.0f);
         // This loop ends only when LevelUp brings EXP below MaxEXP or the cap is reached.
         while (characterStats.EXP >= characterStats.MaxEXP)
@@ -396,19 +396,19 @@ public class CharacterHUD : MonoBehaviour {
                 expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 50);
                 return;
             }
-            multitroLevelUp = true;
+            leveledUp = true;
             PlayerManager._Player.GetComponent<CharacterStatus>().LevelUp();
             finalAmt = (int)(((float)(characterStats.EXP) / (float)(characterStats.MaxEXP)) * 1780.0f);
         }
 
-        float staticy = startingAMT;
+        float tweenedWidth = startingAMT;
         // Without a level-up the bar animates. After any level-up it jumps straight to the new
         // width.
-        if (!multitroLevelUp)
+        if (!leveledUp)
         {
             DOTween.Kill(expImage);  
-            DOTween.To(x => staticy = x, startingAMT, finalAmt, 0.5f).SetTarget(expImage).SetEase(Ease.OutQuint).OnUpdate(() =>
-                expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(staticy, 50));
+            DOTween.To(x => tweenedWidth = x, startingAMT, finalAmt, 0.5f).SetTarget(expImage).SetEase(Ease.OutQuint).OnUpdate(() =>
+                expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(tweenedWidth, 50));
         }
         else
         {
@@ -427,9 +427,9 @@ public class CharacterHUD : MonoBehaviour {
 
     public void UpdateEXPUI()
     {
-        float healthAMT = ((float)characterStats.EXP / (float)characterStats.MaxEXP);
+        float expAMT = ((float)characterStats.EXP / (float)characterStats.MaxEXP);
         // Cast to int, so the width snaps to whole units.
-        float scaleAMT = (int)(1780.0f * healthAMT);
+        float scaleAMT = (int)(1780.0f * expAMT);
         expImage.GetComponent<RectTransform>().sizeDelta = new Vector2(scaleAMT, 50);
 
     }

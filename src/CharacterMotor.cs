@@ -13,7 +13,7 @@ public class CharacterMotor : MonoBehaviour{
     private ETCJoystick easyTouch;
     private CharacterSystem CharSystem;
     Quaternion wanted_rotation;
-    private float cameraRotationZ;
+    private float cameraRotationY;
     [HideInInspector]
     public float currentSpeed;
     Vector3 originalCamPos;
@@ -65,7 +65,7 @@ public class CharacterMotor : MonoBehaviour{
 
 
         // Camera yaw minus 90 turns stick input into camera-relative facing.
-        cameraRotationZ = Camera.main.transform.localEulerAngles.y-90;
+        cameraRotationY = Camera.main.transform.localEulerAngles.y-90;
 
         originalCamPos = Camera.main.transform.localPosition;
     }
@@ -90,7 +90,7 @@ public class CharacterMotor : MonoBehaviour{
         targetDirection = new Vector3(AxisX * CharacterWalkingSpeed * ReverseControls,0, AxisY * CharacterWalkingSpeed * ReverseControls);
         // Reached only when an axis is nonzero, so the direction is never zero.
         wanted_rotation = Quaternion.LookRotation(targetDirection);
-        wanted_rotation.eulerAngles = new Vector3(wanted_rotation.eulerAngles.x, wanted_rotation.eulerAngles.y-cameraRotationZ, wanted_rotation.eulerAngles.z);
+        wanted_rotation.eulerAngles = new Vector3(wanted_rotation.eulerAngles.x, wanted_rotation.eulerAngles.y-cameraRotationY, wanted_rotation.eulerAngles.z);
         // Turns at most 2000 degrees per second.
         transform.rotation = Quaternion.RotateTowards(transform.rotation, wanted_rotation, 2000 * Time.deltaTime);
 
@@ -101,7 +101,7 @@ public class CharacterMotor : MonoBehaviour{
         targetDirection = new Vector3(AxisX * CharacterWalkingSpeed * ReverseControls, 0, AxisY * CharacterWalkingSpeed * ReverseControls);
         wanted_rotation = Quaternion.LookRotation(targetDirection);
         // Adds a 27-degree yaw offset over the stick version.
-        wanted_rotation.eulerAngles = new Vector3(wanted_rotation.eulerAngles.x, wanted_rotation.eulerAngles.y - cameraRotationZ + 27, wanted_rotation.eulerAngles.z);
+        wanted_rotation.eulerAngles = new Vector3(wanted_rotation.eulerAngles.x, wanted_rotation.eulerAngles.y - cameraRotationY + 27, wanted_rotation.eulerAngles.z);
         transform.rotation = Quaternion.RotateTowards(transform.rotation, wanted_rotation, 2000 * Time.deltaTime);
     }
 

@@ -167,7 +167,7 @@ public class CharacterUI : MonoBehaviour
 
         // Skill slots are reordered and the used sprites set before SkillChooser refreshes, so the
         // HUD reflects the loaded state.
-        ResetupEquippedkills();
+        ResetupEquippedSkills();
         for (int i = 0; i < 5; i++)
         {
             if(skillsUsed[i])
@@ -510,9 +510,9 @@ public class CharacterUI : MonoBehaviour
         // must match the hierarchy.
         for (int i = 3; i < 8; i++)
         {
-            int A = (int)inventorySystem.CurrentlyEquipedList[i - 3].GetComponent<EquipmentStats>().currentTypeOfEquipment;
-            EquipedItemsSlots_Character.transform.GetChild(i).GetChild(0).GetComponent<Image>().color = colGlow[A];
-            EquipedItemsSlots_Character.transform.GetChild(i).GetChild(1).GetComponent<Image>().color = col[A];
+            int rarity = (int)inventorySystem.CurrentlyEquipedList[i - 3].GetComponent<EquipmentStats>().currentTypeOfEquipment;
+            EquipedItemsSlots_Character.transform.GetChild(i).GetChild(0).GetComponent<Image>().color = colGlow[rarity];
+            EquipedItemsSlots_Character.transform.GetChild(i).GetChild(1).GetComponent<Image>().color = col[rarity];
             if(inventorySystem.CurrentlyEquipedList[i - 3].GetComponent<EquipmentStats>().currentTypeOfEquipment == EquipmentStats.TypeOfEquipment.Legendary)
             {
                 EquipedItemsSlots_Character.transform.GetChild(i).GetChild(1).GetComponent<pulsetween>().StartPulse();
@@ -758,8 +758,8 @@ public class CharacterUI : MonoBehaviour
         // order.
         int ID = (int)equipmentBeingUsed.equipmentType;
         EquipmentStats stats = inventorySystem.CurrentlyEquipedList[ID].GetComponent<EquipmentStats>();
-        ArmorStats2 stats4 = inventorySystem.CurrentlyEquipedList[ID].GetComponent<ArmorStats2>();
-        WeaponStats stats3 = inventorySystem.CurrentlyEquipedList[ID].GetComponent<WeaponStats>();
+        ArmorStats2 armorStats = inventorySystem.CurrentlyEquipedList[ID].GetComponent<ArmorStats2>();
+        WeaponStats weaponStats = inventorySystem.CurrentlyEquipedList[ID].GetComponent<WeaponStats>();
 
         CurrentSwapIcon.GetComponent<Image>().sprite = stats.IconUISprite;
         if (stats.Name == "MISSING")
@@ -832,26 +832,23 @@ public class CharacterUI : MonoBehaviour
 
         if (PlayerManager._Player.GetComponent<CharacterStats>().Level < equipmentBeingUsed.RequiredLevel)
         {
-            // The names are swapped: the level check sets RequirementsNotMetClass, and the class
-            // check sets RequirementsNotMetLevel. The combined test below treats both flags the
-            // same way.
-            RequirementsNotMetClass = true;
+            RequirementsNotMetLevel = true;
             NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = new Color(1f,0f,0f);
         }
         else
         {
             NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = new Color(1f, 1f, 1f);
-            RequirementsNotMetClass = false;
+            RequirementsNotMetLevel = false;
         }
         if (PlayerManager._Player.GetComponent<CharacterStats>().characterClass != equipmentBeingUsed.RequiredCharacterClass)
         {
-            RequirementsNotMetLevel = true;
+            RequirementsNotMetClass = true;
             NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = new Color(1f, 0f, 0f);
         }
         else
         {
             NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = new Color(1f, 1f, 1f);
-            RequirementsNotMetLevel = false;
+            RequirementsNotMetClass = false;
         }
 
         if(RequirementsNotMetLevel || RequirementsNotMetClass)
@@ -879,14 +876,14 @@ public class CharacterUI : MonoBehaviour
         NewIconGlow.GetComponent<Image>().color = ColorText[(int)equipmentBeingUsed.currentTypeOfEquipment];
 
         // The cast below assumes the item's component really is a WeaponStats or an ArmorStats2.
-        // The current item's stats3 or stats4 will be null if the equipped slot is "MISSING"
-        // without that component.
+        // The current item's weaponStats or armorStats will be null if the equipped slot is
+        // "MISSING" without that component.
         if (inventoryUIManager.IsEquipmentTypeAWeapon(slot - 1 + currentBag * 10))
         {
             
             //CURENT
             StatholderCurrent.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Damage";
-            StatholderCurrent.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = stats3.Min_DMG + "-" + stats3.Max_DMG;
+            StatholderCurrent.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = weaponStats.Min_DMG + "-" + weaponStats.Max_DMG;
             //NEW
             StatholderNew.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Damage";
             StatholderNew.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = ((WeaponStats)equipmentBeingUsed).Min_DMG.ToString() + "-" + ((WeaponStats)equipmentBeingUsed).Max_DMG.ToString();
@@ -894,7 +891,7 @@ public class CharacterUI : MonoBehaviour
         {
             //CURRENT
             StatholderCurrent.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Defence";
-            StatholderCurrent.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = stats4.DEF.ToString();
+            StatholderCurrent.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = armorStats.DEF.ToString();
             //NEW
             StatholderNew.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "Defence";
             StatholderNew.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = ((ArmorStats2)equipmentBeingUsed).DEF.ToString();
@@ -1176,11 +1173,11 @@ public class CharacterUI : MonoBehaviour
             SkillSlotsImages[currentlySelectedSkill].sprite = UnusedSkillSlot;
             SaveSkillsUsedSlots();
         }
-        ResetupEquippedkills();
+        ResetupEquippedSkills();
         SkillChooser.instance.UpdateSkillIcons();
     }
 
-    void ResetupEquippedkills()
+    void ResetupEquippedSkills()
     {
         // Empty placeholders go to the front first and used skills after, so that used skills, in
         // reverse index order, end up before every placeholder. This relies on children being
