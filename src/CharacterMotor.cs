@@ -142,13 +142,13 @@ public class CharacterMotor : MonoBehaviour{
                 moveDirection = Vector3.Lerp(moveDirection, movement, Time.deltaTime * Slip);
 
                 // The camera leads in the movement direction, scaled by 0.2 and eased at rate 2.
-                Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, originalCamPos + new Vector3(movement.x, movement.y, 0 + movement.z + (currentSpeed / 5)) * cameraMoveBoundriesMulti, cameraMoveZoomSpeed * Time.deltaTime);
+                Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, originalCamPos + new Vector3(movement.x, movement.y, movement.z + (currentSpeed / 5)) * cameraMoveBoundriesMulti, cameraMoveZoomSpeed * Time.deltaTime);
 
             }
             else
             {
                 moveDirection = Vector3.zero;
-                Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, originalCamPos + new Vector3(0, 0, 0 + 0 + (currentSpeed / 5)) * cameraMoveBoundriesMulti, cameraMoveZoomSpeed * Time.deltaTime);
+                Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, originalCamPos + new Vector3(0, 0, currentSpeed / 5) * cameraMoveBoundriesMulti, cameraMoveZoomSpeed * Time.deltaTime);
             }
             moveDirection.y = fallvelocity;
             if (controller.enabled)
@@ -195,8 +195,8 @@ public class CharacterMotor : MonoBehaviour{
 
     public void Stop()
     {
-        moveDirection = new Vector3(0,0, 0);
-        targetDirection = new Vector3(0, 0, 0);
+        moveDirection = Vector3.zero;
+        targetDirection = Vector3.zero;
     }
 
     public bool GroundChecking()

@@ -129,7 +129,7 @@ public class CharacterUI : MonoBehaviour
         CharacterWindows[1].alpha = 0f;
         CharacterWindows[2].alpha = 0f;
         CharacterWindows[0].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(75f, 0f);
-        EquipedWindow_Character.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
+        EquipedWindow_Character.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         swapScreen.anchoredPosition = Vector2.zero;
         swapScreen.localScale = Vector3.zero;
 
@@ -302,7 +302,7 @@ public class CharacterUI : MonoBehaviour
         //BONUS
         StatsScreen.transform.GetChild(1).GetChild(5).GetChild(0).GetChild(0).GetComponent<Text>().text = TempStatusPoint.ToString();
 
-        bool WeHaveFreePoints = (TempStatusPoint > 0) ? true : false;
+        bool WeHaveFreePoints = TempStatusPoint > 0;
         for (int i = 0; i < PlusButtons.Length; i++)
         {
             PlusButtons[i].SetActive(WeHaveFreePoints);
@@ -314,7 +314,7 @@ public class CharacterUI : MonoBehaviour
 
         // Apply and Reset show only while the pending pool differs from the committed
         // StatusPoints, meaning at least one point is pending.
-        bool CanButtonsBeActive = !(TempStatusPoint == playerStats.StatusPoints);
+        bool CanButtonsBeActive = TempStatusPoint != playerStats.StatusPoints;
         ApplyStatsBTN.SetActive(CanButtonsBeActive);
         ResetStatsBTN.SetActive(CanButtonsBeActive);
     }
@@ -378,7 +378,7 @@ public class CharacterUI : MonoBehaviour
         // close that is still running.
         DOTween.Kill(EquipedWindow_Character.transform.GetChild(0), false);
         DOTween.Kill(EquipedWindow_Character.transform.GetComponent<CanvasGroup>(), false);
-        EquipedWindow_Character.transform.GetChild(0).DOScale(new Vector3(1, 1, 1), 0.5f).SetEase(Ease.OutBounce);
+        EquipedWindow_Character.transform.GetChild(0).DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBounce);
         EquipedWindow_Character.transform.GetComponent<CanvasGroup>().DOFade(1, 0.5f);
         EquipedWindow_Character.GetComponent<CanvasGroup>().interactable = true;
         EquipedWindow_Character.GetComponent<CanvasGroup>().blocksRaycasts = true;
@@ -461,7 +461,7 @@ public class CharacterUI : MonoBehaviour
         // the child therefore take effect only when the window is reopened.
         DOTween.Kill(EquipedWindow_Character.transform, false);
         DOTween.Kill(EquipedWindow_Character.transform.GetComponent<CanvasGroup>(), false);
-        EquipedWindow_Character.transform.GetChild(0).DOScale(new Vector3(0, 0, 0), 0.25f);
+        EquipedWindow_Character.transform.GetChild(0).DOScale(Vector3.zero, 0.25f);
         EquipedWindow_Character.transform.GetComponent<CanvasGroup>().DOFade(0, 0.5f);
         EquipedWindow_Character.GetComponent<CanvasGroup>().interactable = false;
         EquipedWindow_Character.GetComponent<CanvasGroup>().blocksRaycasts = false;
@@ -549,7 +549,7 @@ public class CharacterUI : MonoBehaviour
             TempStatusPoint = PlayerManager._Player.GetComponent<CharacterStats>().StatusPoints;
             UpdateTheEquipedListIcons();
             UpdateStatsInOverviewWindow();
-            CharacterUIScreen.DOAnchorPos(new Vector2(0,0), 0.5f, false).SetEase(Ease.OutBounce);
+            CharacterUIScreen.DOAnchorPos(Vector2.zero, 0.5f, false).SetEase(Ease.OutBounce);
             FadeImage.DOFade(1f, 0.5f);
         } else
         {
@@ -746,7 +746,7 @@ public class CharacterUI : MonoBehaviour
         currentBag = bag;
         DOTween.Kill(bagBG, false);
         BagTitleText.text = "bag " + (bag + 1);
-        bagBG.anchoredPosition = new Vector2(bags[bag].anchoredPosition.x, bags[bag].anchoredPosition.y);
+        bagBG.anchoredPosition = bags[bag].anchoredPosition;
         inventoryUIManager.UpdateInventoryList(currentBag + 1);
     }
     void UpdateSwapInformation(int slot)
@@ -773,7 +773,7 @@ public class CharacterUI : MonoBehaviour
             CurrentSwapIcon.GetComponent<Image>().color = new Color(oldCOL.r, oldCOL.g, oldCOL.b, 1f);
         }
         NewSwapIcon.GetComponent<Image>().sprite = equipmentBeingUsed.IconUISprite;
-        if ((int)stats.currentTypeOfEquipment == 0)
+        if (stats.currentTypeOfEquipment == EquipmentStats.TypeOfEquipment.Normal)
         {
             CurrentIconGlow.SetActive(false);
             CurrentSwapIconUniqueType.SetActive(false);
@@ -792,7 +792,7 @@ public class CharacterUI : MonoBehaviour
             CurrentSwapIconUniqueType.GetComponent<pulsetween>().StopPulse();
         }
         NewSwapIconUniqueType.GetComponent<Image>().color = col[(int)equipmentBeingUsed.currentTypeOfEquipment];
-        if ((int)equipmentBeingUsed.currentTypeOfEquipment == 0)
+        if (equipmentBeingUsed.currentTypeOfEquipment == EquipmentStats.TypeOfEquipment.Normal)
         {
             NewIconGlow.SetActive(false);
             NewSwapIconUniqueType.SetActive(false);
@@ -833,21 +833,21 @@ public class CharacterUI : MonoBehaviour
         if (PlayerManager._Player.GetComponent<CharacterStats>().Level < equipmentBeingUsed.RequiredLevel)
         {
             RequirementsNotMetLevel = true;
-            NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = new Color(1f,0f,0f);
+            NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = Color.red;
         }
         else
         {
-            NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = new Color(1f, 1f, 1f);
+            NewSwapIcon.transform.GetChild(1).GetComponent<Text>().color = Color.white;
             RequirementsNotMetLevel = false;
         }
         if (PlayerManager._Player.GetComponent<CharacterStats>().characterClass != equipmentBeingUsed.RequiredCharacterClass)
         {
             RequirementsNotMetClass = true;
-            NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = new Color(1f, 0f, 0f);
+            NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = Color.red;
         }
         else
         {
-            NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = new Color(1f, 1f, 1f);
+            NewSwapIcon.transform.GetChild(0).GetComponent<Text>().color = Color.white;
             RequirementsNotMetClass = false;
         }
 
@@ -977,7 +977,7 @@ public class CharacterUI : MonoBehaviour
         currentSlot = slot - 1 + currentBag * 10;
         DOTween.Kill(swapScreen.transform, false);
         SubWindowFadeOnOff(true);
-        swapScreen.transform.DOScale(new Vector3(1,1,1), 0.5f).SetEase(Ease.OutBounce);
+        swapScreen.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBounce);
         UpdateSwapInformation(slot);
     }
 
@@ -986,7 +986,7 @@ public class CharacterUI : MonoBehaviour
         DOTween.Kill(swapScreen.transform,false);
         MSGSystem._instance.DisplayMSG("Discarded!", 1.2f, new Color(1f, 0.2666f, 0.2666f));
         SubWindowFadeOnOff(false);
-        swapScreen.transform.DOScale(new Vector3(0, 0, 0), 0.3f);
+        swapScreen.transform.DOScale(Vector3.zero, 0.3f);
         inventorySystem.RemoveItemAt(currentSlot);
         inventoryUIManager.UpdateInventoryList(currentBag + 1);
         inventorySystem.SaveInventory();
@@ -1015,7 +1015,7 @@ public class CharacterUI : MonoBehaviour
         inventorySystem.ReplaceSelectedItemInInventory(tempEquiped, currentSlot);
         DOTween.Kill(swapScreen.transform, false);
         SubWindowFadeOnOff(false);
-        swapScreen.transform.DOScale(new Vector3(0, 0, 0), 0.3f);
+        swapScreen.transform.DOScale(Vector3.zero, 0.3f);
         inventoryUIManager.UpdateInventoryList(currentBag + 1);
         UpdateTheEquipedListIcons();
         inventorySystem.SaveInventory();
@@ -1026,7 +1026,7 @@ public class CharacterUI : MonoBehaviour
     {
         DOTween.Kill(swapScreen.transform, false);
         SubWindowFadeOnOff(false);
-        swapScreen.transform.DOScale(new Vector3(0, 0, 0), 0.3f);
+        swapScreen.transform.DOScale(Vector3.zero, 0.3f);
     }
 
     //-------------SKILLS

@@ -11,7 +11,7 @@ public class EquipmentStats : MonoBehaviour
 	/// The numeric values are used as indexes into InventorySystem.CurrentlyEquipedList, so the
 	/// order must stay 0 to 4.
 	/// </summary>
-	[HideInInspector] public enum EquipmentType
+	public enum EquipmentType
 	{
 		MainHand = 0,
 		Offhand,

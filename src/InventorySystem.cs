@@ -123,9 +123,7 @@ public class InventorySystem : MonoBehaviour
 	/// </summary>
 	private void ClearInventory()
 	{
-		string[] NewList = new string[0];
-
-		PlayerPrefsElite.SetStringArray("InventoryItemList_Slot" + GameSettings._CurrentCharacterSlot, NewList);
+		PlayerPrefsElite.SetStringArray("InventoryItemList_Slot" + GameSettings._CurrentCharacterSlot, new string[0]);
 
 		InventoryList.Clear();
 	}
